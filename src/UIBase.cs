@@ -47,6 +47,6 @@ public class UIBase :MonoBehaviour
     /// </summary>
     public virtual void OnExit()
     {
-
+        this.transform.gameObject.SetActive(false);
     }
 }

@@ -39,8 +39,7 @@ public class UIManager
     {
         get
         {
-            // First access finds the Canvas and creates the dictionary and stack, so every method
-            // using them must reach CanvasTransform first.
+            // First access finds the Canvas.
             if (canvasTransform == null)
             {
                 canvas = GameObject.Find("Canvas").GetComponent<Canvas>();
@@ -52,9 +51,9 @@ public class UIManager
     }
 
     //存储全部界面的字典
-    private Dictionary<string, UIBase> panelDict;
+    private Dictionary<string, UIBase> panelDict = new Dictionary<string, UIBase>();
     //存储打开过的界面
-    private Stack<UIBase> panelStack;
+    private Stack<UIBase> panelStack = new Stack<UIBase>();
 
     /// <summary>
     /// 加载面板的方法
@@ -119,8 +118,6 @@ public class UIManager
                 UIBase topPanel = panelStack.Peek();
                 topPanel.OnPause();
             }
-            // Called before TryGetUIBase could be reached with uninitialized state only if
-            // CanvasTransform was touched; GetPanel does that through SetParent.
             UIBase panel = GetPanel(panelPath);
             if (isNew)
                 panel.OnEnter();
