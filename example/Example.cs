@@ -104,7 +104,7 @@ public class Example
         e.Runway = Add<DragRunWith>("DragRunPlane", canvas);
         e.Audio = Add<AudioManage>("AudioManage", null);
         e.Audio.gameObject.AddComponent<AudioSource>();
-        e.Audio.Clips = Blank("Clip", 6).Select(s => new AudioClip { name = s.name }).ToArray();
+        e.Audio.Clips = Enumerable.Range(0, 6).Select(i => new AudioClip { name = "Clip" + i }).ToArray();
         Engine.Frame(0);
         return e;
     }
