@@ -24,7 +24,7 @@ public class EventMoneyText:MonoBehaviour
         GameManage.Instance.PlayerLeve += LeveOnUpEvent;
         GameManage.Instance.QuickCompound += QuickCompounds;
     }
-    private void OnDisable()
+    private void OnDestroy()
     {
         GameManage.Instance.GMMoney -= NowMoney;
         GameManage.Instance.GMAverageRevenue -= AverageRevenue;

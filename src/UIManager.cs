@@ -75,11 +75,8 @@ public class UIManager
             panelType.transform.SetParent(CanvasTransform, false);//参数，是否保存身份不变
 
             UIBase panelBase = panelType.GetComponent<UIBase>();
-            //存储已经打开的面板
-            if (!panelDict.ContainsKey(panelPath))
-            {
-                panelDict.Add(panelPath, panelBase);
-            }
+            //存储已经打开的面板，替换已销毁的旧面板
+            panelDict[panelPath] = panelBase;
             return panelBase;
         }
         return tempPanel;
@@ -183,9 +180,10 @@ public class UIManager
     //移除字典里面的页面方法
     private void RemovePanelDict(UIBase topPanel)
     {
-        // Finds the key by value; a missing panel gives a null key.
+        // Finds the key by value; a panel with no entry has nothing to remove.
         string panelName = panelDict.FirstOrDefault(q => q.Value == topPanel).Key;
-        panelDict.Remove(panelName);
+        if (panelName != null)
+            panelDict.Remove(panelName);
     }
     /// <summary>
     /// 是否点击空格

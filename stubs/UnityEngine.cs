@@ -54,6 +54,7 @@ namespace UnityEngine
             {
                 x.destroyed = true;
                 x.comps.ForEach(k => k.destroyed = true);
+                x.comps.OfType<MonoBehaviour>().Where(m => m.awoken).ToList().ForEach(m => m.Call("OnDestroy"));
             }
             Transform p = g.transform.parentT;
             if (p is null)
@@ -167,7 +168,7 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// A script: the engine calls its Awake, OnEnable, Start, Update and OnDisable by name.
+    /// A script: the engine calls its Awake, OnEnable, Start, Update, OnDisable and OnDestroy by name.
     /// </summary>
     public class MonoBehaviour : Component
     {

@@ -38,6 +38,8 @@ public class GameTests
     [Fact]
     public void QuickBuyBuysALevelOneBoatWhileMoneyLasts()
     {
+        g.Money.gameObject.SetActive(false);
+        g.Money.gameObject.SetActive(true);
         Run("quick");
         Assert.Equal("900", Money);
         Assert.Equal(1, Level(0));
@@ -161,7 +163,14 @@ public class GameTests
         Assert.True(panelA == null);
         Run("push " + a);
         Assert.NotSame(panelA, ui.TryGetTopUIBase());
-        Run("pop", "pop");
+        Run("pop");
+        Object.Destroy(ui.TryGetUIBase(a).gameObject);
+        Run("push " + a);
+        UIBase panelA3 = ui.TryGetTopUIBase();
+        Run("pop", "push " + a);
+        Assert.Same(panelA3, ui.TryGetTopUIBase());
+        Object.Destroy(panelA3.gameObject);
+        Run("push " + a, "pop destroy", "pop destroy");
         Assert.Null(ui.TryGetTopUIBase());
     }
 
