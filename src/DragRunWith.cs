@@ -19,7 +19,7 @@ public class DragRunWith : MonoBehaviour, IDropHandler, IPointerEnterHandler, IP
         DragMe drag = GetDropDragMe(data);
 
         // 所需的拖拽物体错误
-        if (drag == null || drag.DragResultsn != 0 || drag.RunningPlane != null) //拖拽失败
+        if (drag == null || drag.DragResultsn != DragResults.Cancel || drag.RunningPlane != null) //拖拽失败
             return;
         switch (transform.name)
         {
