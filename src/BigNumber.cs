@@ -4,9 +4,9 @@ public class BigNumber {
     /// <summary>
     /// Both parts default to zero and are stored exactly as given.
     /// </summary>
-    public BigNumber(long x= 0,long y=0)
+    public BigNumber(long bigNum= 0,long digit=0)
     {
-        BigNum = x;
-        Digit = y;
+        BigNum = bigNum;
+        Digit = digit;
     }
 }

@@ -48,7 +48,7 @@ public class EventMoneyText:MonoBehaviour
     }
 
     //玩家等级提升
-    private bool LeveOnUpEvent(int leves)
+    private bool LeveOnUpEvent(int exp)
     { 
         // Returns true only when this call crossed a level threshold; the caller can use it to
         // react to a level-up.
@@ -58,7 +58,7 @@ public class EventMoneyText:MonoBehaviour
             PlayerPrefs.SetInt("Game_Experience",0);
         if (!PlayerPrefs.HasKey("Game_Level"))
             PlayerPrefs.SetInt("Game_Level",1);
-        PlayerPrefs.SetInt("Game_Experience", PlayerPrefs.GetInt("Game_Experience") + leves);
+        PlayerPrefs.SetInt("Game_Experience", PlayerPrefs.GetInt("Game_Experience") + exp);
         Leve = PlayerPrefs.GetInt("Game_Level");
         // At most one level is gained per call, and any experience beyond the threshold is dropped
         // because the counter is reset to 0.

@@ -12,7 +12,7 @@ public class PanelGril : MonoBehaviour
     public Sprite[] BuyBtn;
     public Image Buy_L;
     public Image Buy_Btn;
-    private int X;//对应的等级
+    private int Level;//对应的等级
     private BigNumber GrilBigNumber;//价格
     private bool IsBuy;//是否购买
     private bool JudgeUnlock=true;//判定解锁键是否显示
@@ -32,24 +32,24 @@ public class PanelGril : MonoBehaviour
     /// <summary>
     /// 赋值
     /// </summary>
-    /// <param name="x">船只序号</param>
-    public void Datas(int x)
+    /// <param name="level">船只序号</param>
+    public void Datas(int level)
     {
-        X = x;
-        PanelImage.sprite = Resources.Load<Sprite>("RunPlanes/Plane/" + X.ToString());
+        Level = level;
+        PanelImage.sprite = Resources.Load<Sprite>("RunPlanes/Plane/" + Level.ToString());
         PanelImage.color = Color.white;
         // Unlock level is index plus 4, capped at 30; index 28 shows level 30.
-        PriceText.text = "船" + (X + 4 >= 30 ? 30 : x + 4).ToString() + "级解锁";
+        PriceText.text = "船" + (Level + 4 >= 30 ? 30 : level + 4).ToString() + "级解锁";
         JudgeUnlockObj();
     }
 
     public void JudgeUnlockObj()
     {
         IsOnUnlockObj();
-        GrilBigNumber = GameManage.Instance.GetPanelBigNumner(X, true);
-        // Unlocked once the highest level reached is at least X + 4; e.g. highest 10 unlocks X up
+        GrilBigNumber = GameManage.Instance.GetPanelBigNumner(Level, true);
+        // Unlocked once the highest level reached is at least Level + 4; e.g. highest 10 unlocks Level up
         // to 6.
-        if (GameManage.Instance.GetHightLevePanel() - 4 >= X)
+        if (GameManage.Instance.GetHightLevePanel() - 4 >= Level)
             PriceText.text = GameManage.Instance.MoneyString(GrilBigNumber);
         MoneyIfEnough();
         PanelImage.SetNativeSize();
@@ -60,7 +60,7 @@ public class PanelGril : MonoBehaviour
     /// </summary>
     public void BuyS()
     {
-        if (GameManage.Instance.GetHightLevePanel() - 4 < X)
+        if (GameManage.Instance.GetHightLevePanel() - 4 < Level)
         {
             UIManager.Instance.Log("未解锁");
             return;
@@ -71,7 +71,7 @@ public class PanelGril : MonoBehaviour
             UIManager.Instance.Log("金币不够");
             return;
         }
-        string str = GameManage.Instance.PanelBuyGridOnClick(X);
+        string str = GameManage.Instance.PanelBuyGridOnClick(Level);
         // Result text with no space is shown as the new price; text with a space is treated as a
         // message.
         if (!str.Contains(" "))
@@ -90,7 +90,7 @@ public class PanelGril : MonoBehaviour
     private void IsOnUnlockObj()
     {
         // Hides the lock overlay once and never shows it again.
-        if (JudgeUnlock && GameManage.Instance.GetHightLevePanel() - 4 >= X)
+        if (JudgeUnlock && GameManage.Instance.GetHightLevePanel() - 4 >= Level)
         {
             Buy_L.gameObject.SetActive(false);
             JudgeUnlock = false;
@@ -103,7 +103,7 @@ public class PanelGril : MonoBehaviour
         if (GameManage.Instance.ThanTheSize(GrilBigNumber))
         {
             // Enough money on a locked entry returns early without changing the button or IsBuy.
-            if (GameManage.Instance.GetHightLevePanel() - 4 >= X)
+            if (GameManage.Instance.GetHightLevePanel() - 4 >= Level)
             {
                 Buy_Btn.sprite = BuyBtn[1];
                 Coin.sprite = BuyBtn[3];

@@ -70,11 +70,11 @@ public class UIManager
         if (tempPanel == null)
         {
             //打开面板
-            GameObject panelType = GameObject.Instantiate(Resources.Load(panelPath)) as GameObject;
+            GameObject panelObject = GameObject.Instantiate(Resources.Load(panelPath)) as GameObject;
             // false keeps the prefab's local layout instead of preserving its world position.
-            panelType.transform.SetParent(CanvasTransform, false);//参数，是否保存身份不变
+            panelObject.transform.SetParent(CanvasTransform, false);//参数，是否保存身份不变
 
-            UIBase panelBase = panelType.GetComponent<UIBase>();
+            UIBase panelBase = panelObject.GetComponent<UIBase>();
             //存储已经打开的面板，替换已销毁的旧面板
             panelDict[panelPath] = panelBase;
             return panelBase;
@@ -157,19 +157,19 @@ public class UIManager
     /// <summary>
     /// 移除最顶层页面
     /// </summary>
-    /// <param name="isOn"></param>
-    public void PopPanel(bool isOn = false)
+    /// <param name="isDestroy">是不是删除界面</param>
+    public void PopPanel(bool isDestroy = false)
     {
         // Popping an empty stack does nothing.
         if (panelStack.Count <= 0) return;
         //关闭栈定泪目
         UIBase topPanel = panelStack.Pop();
-        // isOn true drops the panel from the dictionary and destroys it; false keeps it cached for
+        // isDestroy true drops the panel from the dictionary and destroys it; false keeps it cached for
         // reuse.
-        if (isOn)
+        if (isDestroy)
             RemovePanelDict(topPanel);
         topPanel.OnExit();
-        if(isOn)  GameObject.Destroy(topPanel.gameObject);
+        if(isDestroy)  GameObject.Destroy(topPanel.gameObject);
 
         // After the last panel closes nothing is resumed.
         if (panelStack.Count <= 0) return;
@@ -188,9 +188,9 @@ public class UIManager
     /// <summary>
     /// 是否点击空格
     /// </summary>
-    /// <param name="ison">是不是删除界面</param>
+    /// <param name="isDestroy">是不是删除界面</param>
     /// <param name="dele">运行委托</param>
-    public void TouchBlankOrEsc(bool ison = false, Action dele = null)
+    public void TouchBlankOrEsc(bool isDestroy = false, Action dele = null)
     {
         // A tap or click on empty space, or Escape released, closes the top panel and then runs
         // dele.
@@ -202,14 +202,14 @@ public class UIManager
                 : EventSystem.current.IsPointerOverGameObject();
             if (!overUI)
             {
-                PopPanel(ison);
+                PopPanel(isDestroy);
                 if (dele != null)
                     dele();
             }
         }
         if (Input.GetKeyUp(KeyCode.Escape))
         {
-            PopPanel(ison);
+            PopPanel(isDestroy);
             if (dele != null)
                 dele();
         }
