@@ -169,6 +169,6 @@ public class EventMoneyText:MonoBehaviour
     public void StartPaneClick()
     {
         AudioManage.Instance.Play(0);
-        StartPane.gameObject.SetActive(false);
+        StartPane.SetActive(false);
     }
 }

@@ -32,7 +32,7 @@ public class UIBase :MonoBehaviour
     {
         // Hiding deactivates the object, and PushPanel treats an inactive panel as hidden and
         // resumes it.
-        this.transform.gameObject.SetActive(false);
+        gameObject.SetActive(false);
     }
 
     /// <summary>
@@ -40,13 +40,13 @@ public class UIBase :MonoBehaviour
     /// </summary>
     public virtual void OnResume()
     {
-        this.transform.gameObject.SetActive(true);
+        gameObject.SetActive(true);
     }
     /// <summary>
     /// 界面退出不压栈，界面消失
     /// </summary>
     public virtual void OnExit()
     {
-        this.transform.gameObject.SetActive(false);
+        gameObject.SetActive(false);
     }
 }

@@ -162,7 +162,7 @@ public class UIManager
     {
         // Popping an empty stack does nothing.
         if (panelStack.Count <= 0) return;
-        //关闭栈定泪目
+        //关闭栈顶界面
         UIBase topPanel = panelStack.Pop();
         // isDestroy true drops the panel from the dictionary and destroys it; false keeps it cached for
         // reuse.

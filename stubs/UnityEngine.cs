@@ -74,7 +74,6 @@ namespace UnityEngine
         internal static List<GameObject> roots = new List<GameObject>();
         internal List<Component> comps = new List<Component>();
         public Transform transform { get; }
-        public GameObject gameObject => this;
         public bool activeSelf { get; private set; } = true;
 
         public GameObject(string name) : this(name, true)
